@@ -266,7 +266,7 @@ namespace Legend.Game
 
             if (string.IsNullOrEmpty(HallHandle.Compellation) || string.IsNullOrEmpty(HallHandle.PassPortID))
             {
-                UI.EnterUI<UI_RealName>(GameEnum.GameHall);
+                UI.EnterUI<UI_FangChenmi>(GameEnum.GameHall);
                 return;
             }
             PayOnOff();
@@ -371,6 +371,7 @@ namespace Legend.Game
             if (CurPayItem == null)
                 return;
             MainEntrace.Instance.ShowLoad("支付中...");
+            PayManager.mPreOrder = CurPayItem;
             SingleTon<SDKMgr>.Instance.StartPay(delegate (int errr_code)
             {
                 TimeManager.AddCallThread(delegate ()
