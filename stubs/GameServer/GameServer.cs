@@ -49,8 +49,8 @@ namespace Legend.Game
             mHttp.Start();
             mTcp = new TcpListener(IPAddress.Parse(GameParams.Instance.ServerIP), GameParams.Instance.ServerPort);
             mTcp.Start();
-            ServeWeb();
-            AcceptClients();
+            _ = ServeWeb();
+            _ = AcceptClients();
         }
 
         public void Stop()
