@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Legend.Game
@@ -25,14 +26,7 @@ namespace Legend.Game
 
         public static T GetUI<T>() where T : UILayer
         {
-            for (int i = mOpenList.Count - 1; i >= 0; i--)
-            {
-                if (mOpenList[i] is T layer)
-                {
-                    return layer;
-                }
-            }
-            return null;
+            return mOpenList.OfType<T>().LastOrDefault();
         }
     }
 }
