@@ -4,6 +4,7 @@ namespace Legend.Game
     {
         SUB_GP_QUERY_INDIVIDUAL,
         SUB_GP_USER_INDIVIDUAL,
+        SUB_GP_REAL_INFO_AUTH,
         SUB_GP_REAL_INFO_AUTH_RLT,
         SUB_GC_SEND_VIP_MSG,
         SUB_GC_SEND_VIP_MSG_BACK,
@@ -33,6 +34,13 @@ namespace Legend.Game
         public string szCompellation;
         public string szPassPortID;
         public int cbIsAddictionEnable;
+    }
+
+    public class CMD_GP_RealInfoAuth : NetCmdBase
+    {
+        public uint dwUserID;
+        public string szCompellation;
+        public string szPassPortID;
     }
 
     public class CMD_GP_RealInfoAuthRlt : NetCmdBase

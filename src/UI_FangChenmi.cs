@@ -63,6 +63,10 @@ namespace Legend.Game
                 nexttime.gameObject.SetActive(true);
                 TimeManager.NextTime(60, nexttime, () => CodeTimeEdnAct());
             }
+            else
+            {
+                Sendcode.GetComponent<UISprite>().IsGray = false;
+            }
             MonoSingleTon<SystemMessageMgr>.Instance.ShowMessageBox(mObject["message"].ToString(), 3);
         }
 
@@ -252,12 +256,24 @@ namespace Legend.Game
                 //提交实名
                 case "btn_queding":
                     Debug.Log(input_id.text);
+                    string error = CheckRealName(input_name.value) ?? CheckPassPortId(input_id.value);
+                    if (error != null)
+                    {
+                        SingleTon<WndManager>.Instance.ShowUI(EnumUI.PromptMsgUI, PromptMsgData.GenPromptWithOkay(error));
+                        return;
+                    }
                     if (CheckPhonenum(input_phone.value) != null)
                     {
                         Debug.LogError("zoudao zhema " + CheckPhonenum(input_phone.value));
                         SingleTon<WndManager>.Instance.ShowUI(EnumUI.PromptMsgUI, PromptMsgData.GenPromptWithOkay(CheckPhonenum(input_phone.value)));
                         return;
                     }
+                    CMD_GP_RealInfoAuth cmd = new CMD_GP_RealInfoAuth();
+                    cmd.dwUserID = HallHandle.UserID;
+                    cmd.szCompellation = input_name.value;
+                    cmd.szPassPortID = input_id.value;
+                    cmd.SetCmdType(NetCmdType.SUB_GP_REAL_INFO_AUTH);
+                    SingleTon<NetFServer>.Instance.ForceSend(cmd, false);
                     StartCoroutine(GetPhoneRequest());
                     break;
             }

@@ -1,5 +1,4 @@
-// The player: Unity's part of the game (boot, frames, input), run by `dotnet run --project src`.
-// It starts MainEntrace as the boot scene would and reads typed commands, one a line: open, click, type, wait, show, quit.
+// The player, Unity's part of the game (boot, frames, input): it starts MainEntrace as the boot scene would, then runs typed commands.
 using System;
 using System.Collections.Concurrent;
 using System.Reflection;

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: only the members that the project and the player call.
-// No renderer, audio device or browser here: frames, coroutines and the node tree are run by the player.
+// Stand-in for the Unity engine: the members that the project and the player call; no renderer, audio or browser.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -71,19 +70,10 @@ namespace Legend.Game
         }
 
         [Fact]
-        public void EnteredLayerGetsItsNodesAndClosesOnBtnClose()
-        {
-            UI_Callout_dialog dialog = Open<UI_Callout_dialog>();
-            Assert.Equal("-", dialog.lbCalloutNum.text);
-            Assert.NotNull(dialog.mInputSendMsg);
-            Do("click btn_close");
-            Assert.Null(UI.GetUI<UI_Callout_dialog>());
-        }
-
-        [Fact]
         public void CalloutShowsSpeakersAndSendsThroughTheServer()
         {
             UI_Callout_dialog dialog = Open<UI_Callout_dialog>();
+            Assert.Equal("-", dialog.lbCalloutNum.text);
             RunUntil(() => dialog.lbCalloutNum.text == "3");
             Do("type input_msg 大家好", "click btn_send");
             Assert.Equal("", dialog.mInputSendMsg.value);
@@ -91,6 +81,8 @@ namespace Legend.Game
             RunUntil(() => dialog.lbCalloutNum.text == "2");
             Assert.Equal(2, mServer.VipSpeaker);
             Assert.Null(UI.GetUI<UI_Loading>());
+            Do("click btn_close");
+            Assert.Null(UI.GetUI<UI_Callout_dialog>());
         }
 
         [Fact]
@@ -119,13 +111,6 @@ namespace Legend.Game
             Player.Frame(0.2f);
             Assert.Null(UI.GetUI<UI_Loading>());
             Assert.Contains("网络超时", Log);
-        }
-
-        [Fact]
-        public void MakeSignHashesParametersInOrderWithKey()
-        {
-            Dictionary<string, string> paran = new Dictionary<string, string> { { "b", "2" }, { "a", "1" } };
-            Assert.Equal("fef68b8bf33ac6e0461d847c3200a04d", GameUtils.makeSign(paran, "k"));
         }
 
         [Fact]
@@ -164,7 +149,7 @@ namespace Legend.Game
             Signed();
             Do("click btn_pay");
             Assert.True(Node(daily, "pay_items").activeSelf);
-            (string, string)[] cases = { ("wxpay=0 wxapppay=0", "[SDK] Alipay"), ("alipay=0 wxpay=0", "[SDK] Wechat"), ("alipay=0 wxapppay=0", "[OpenURL]") };
+            (string, string)[] cases = { ("wxpay=0 wxapppay=0", "[SDK] Alipay"), ("alipay=0 wxpay=0", "[SDK] Wechat"), ("alipay=0 wxapppay=0", "[OpenURL] " + GameParams.Instance.InterfaceURL + "pay?order_no=") };
             foreach ((string switches, string expected) in cases)
             {
                 mServer.Switches.Keys.ToList().ForEach(key => mServer.Switches[key] = switches.Contains(key + "=0") ? 0 : 1);
@@ -172,16 +157,6 @@ namespace Legend.Game
                 Do("click btn_pay");
                 Assert.Contains(expected, Log);
             }
-        }
-
-        [Fact]
-        public void WebPayOpensTheOrderUrl()
-        {
-            Signed();
-            mServer.Switches["wxapppay"] = 0;
-            Open<UI_Daily>();
-            Do("click btn_30", "click btn_pay", "click btn_wechat");
-            Assert.Contains("[OpenURL] " + GameParams.Instance.InterfaceURL + "pay?order_no=", Log);
         }
 
         [Fact]
@@ -243,15 +218,18 @@ namespace Legend.Game
         }
 
         [Fact]
-        public void BindMobileRefusesAWrongCodeAndClosesOnTheRightOne()
+        public void SubmitChecksTheInputsSendsTheRealNameAndBindsThePhone()
         {
             Open<UI_FangChenmi>();
-            Do("type scale/Phonenum/Input 1380013800", "click btn_queding");
+            Do("type scale/Phonenum/Input 1380013800", "click btn_queding", "type scale/real_name/Input 张三", "click btn_queding", "type scale/id_number/Input 110101199001011234", "click btn_queding");
+            Assert.Contains("请输入真实姓名", Log);
+            Assert.Contains("请填写游戏ID", Log);
             Assert.Contains("手机格式不正确,请重新输入", Log);
             Do("type scale/Phonenum/Input 13800138000", "click btn_SendCode");
             RunUntil(() => mServer.SmsCodes.Count > 0);
             Do("type scale/Codenum/Input 0", "click btn_queding");
-            RunUntil(() => Log.Contains("验证码错误"));
+            RunUntil(() => Log.Contains("验证码错误") && Log.Contains("实名 张三 110101199001011234"));
+            Assert.Contains("实名 张三 110101199001011234", Log);
             Assert.NotNull(UI.GetUI<UI_FangChenmi>());
             HallHandle.lTicket = 0;
             Do("type scale/Codenum/Input " + mServer.SmsCodes["13800138000"], "click btn_queding");

@@ -1,6 +1,6 @@
 // Stand-in for the game's server and its web interface: one user in memory, on 127.0.0.1 at the
-// addresses of src/Resources/GameParams.json. Start: `dotnet run --project stubs/GameServer [wxpay=0] [wxapppay=0] [alipay=0]`.
-// Typed on its console, `realname <code> <text>` pushes SUB_GP_REAL_INFO_AUTH_RLT to every connected client.
+// addresses of src/Resources/GameParams.json; pay switches as arguments (`wxpay=0`).
+// It prints each real-name request; `realname <code> <text>` typed on its console pushes the result to every client.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,7 +38,6 @@ namespace Legend.Game
             {
                 string[] words = line.Trim().Split(' ', 3);
                 if (words[0] == "realname" && words.Length == 3 && int.TryParse(words[1], out int code)) server.PushRealName(code, words[2]);
-                else Console.WriteLine("usage: realname <code> <text>");
             }
             Thread.Sleep(Timeout.Infinite);
         }
@@ -146,6 +145,12 @@ namespace Legend.Game
             while ((line = reader.ReadLine()) != null)
             {
                 NetCmdPack pack = new NetCmdPack(line);
+                if (pack.cmdType == NetCmdType.SUB_GP_REAL_INFO_AUTH)
+                {
+                    CMD_GP_RealInfoAuth auth = pack.ToObj<CMD_GP_RealInfoAuth>();
+                    Console.WriteLine("实名 " + auth.szCompellation + " " + auth.szPassPortID);
+                    continue;
+                }
                 NetCmdBase answer = pack.cmdType == NetCmdType.SUB_GC_SEND_VIP_MSG ? SendVipMsg(pack.ToObj<CMD_GC_SendVIPMsg>()) : UserIndividual();
                 lock (mClients)
                 {
