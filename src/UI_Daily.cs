@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using System.IO;
-using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Spine.Unity;
 using Debuger;
 

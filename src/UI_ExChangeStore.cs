@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LitJson;
 namespace Legend.Game
 {
     public class UI_ExChangeStore : UILayer

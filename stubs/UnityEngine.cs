@@ -9,9 +9,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using LitJson;
 
-namespace UnityEngine.UI { }
-namespace UnityEngine.SceneManagement { }
-
 namespace UnityEngine
 {
     public struct Vector3
