@@ -39,7 +39,6 @@ namespace Legend.Game
             JsonData mObject = JsonMapper.ToObject(www.text);
             if (string.Equals(mObject["code"].ToString(), "0"))
             {
-                JsonMapper.ToObject(mObject["data"].ToJson());
                 nCalloutNum = int.Parse(mObject["data"]["VipSpeaker"].ToString());
                 lbCalloutNum.text = nCalloutNum + "";
             }
@@ -129,7 +128,7 @@ namespace Legend.Game
                 var msg = pack.ToObj<CMD_GC_SendVIPMsgBack>();
                 if (msg.lResultCode == 0)
                 {
-                    nCalloutNum = (int)msg.wVipSpeaker;
+                    nCalloutNum = msg.wVipSpeaker;
                     lbCalloutNum.text = nCalloutNum.ToString();
                 }
                 else

@@ -131,7 +131,7 @@ namespace Legend.Game
             GiftInfo info = GiftManager.GetGiftInfoByPrice(rmb);
             if (info != null)
             {
-                if (info.FirstCharge == true)
+                if (info.FirstCharge)
                 {
                     btnpay.SetActive(false);
                     sptnull.SetActive(true);
@@ -176,16 +176,15 @@ namespace Legend.Game
                 if (info.lGold != 0)
                 {
                     string aaa = "万乐豆";
-                    int lGold = (int)info.lGold;
-                    if (lGold < 170000)
+                    if (info.lGold < 170000)
                     {
                         aaa = 17 + aaa;
                     }
-                    else if (lGold < 340000)
+                    else if (info.lGold < 340000)
                     {
                         aaa = 34 + aaa;
                     }
-                    else if (lGold < 850000)
+                    else if (info.lGold < 850000)
                     {
                         aaa = 85 + aaa;
                     }
@@ -272,7 +271,7 @@ namespace Legend.Game
         private void PayOnOff()
         {
             string random_str = DateTime.Now.Ticks.ToString();
-            random_str = random_str.Substring((random_str.Length - 6), 6);
+            random_str = random_str.Substring(random_str.Length - 6, 6);
             Dictionary<string, string> paran = new Dictionary<string, string>();
             paran.Add("method", "onoff");
             paran.Add("service", "Pay");
@@ -282,10 +281,10 @@ namespace Legend.Game
             string data = string.Format("?action={0}&service={1}&method={2}&sign={3}&time={4}", "PayOnOff", "Pay", "onoff", sign, random_str);
 
             string url = GameParams.Instance.InterfaceURL + data;
-            UnityEngine.Debug.Log(">> " + url);
+            Debug.Log(">> " + url);
             string responseBody = HttpRequestUtils.SendHttpRequest(url);
 
-            UnityEngine.Debug.Log("<< " + responseBody);
+            Debug.Log("<< " + responseBody);
             HttpResponseModel<SC_ControlResponse> resObj = JsonUtility.FromJson<HttpResponseModel<SC_ControlResponse>>(responseBody);
             is_wx_sdk = resObj.data.wxapppay == 1;
             if ((resObj.data.wxpay == 1 || resObj.data.wxapppay == 1) && resObj.data.alipay == 1)
@@ -314,7 +313,7 @@ namespace Legend.Game
         private void WXPayWeb(WXPayWebModel model)
         {
             string random_str = DateTime.Now.Ticks.ToString();
-            random_str = random_str.Substring((random_str.Length - 6), 6);
+            random_str = random_str.Substring(random_str.Length - 6, 6);
             Dictionary<string, string> paran = new Dictionary<string, string>();
             paran.Add("account", model.account);
             paran.Add("method", "wechat");
@@ -354,7 +353,7 @@ namespace Legend.Game
             using (Stream stream = request.GetResponse().GetResponseStream())
             {
                 string responseBody = new StreamReader(stream, Encoding.UTF8).ReadToEnd();
-                UnityEngine.Debug.Log(responseBody);
+                Debug.Log(responseBody);
 
                 HttpResponseModel<SC_PayResponse> resObj = JsonUtility.FromJson<HttpResponseModel<SC_PayResponse>>(responseBody);
                 Debug.Log("前往支付：" + resObj.data.url);

@@ -123,7 +123,7 @@ namespace Legend.Game
             {
                 Sendcode.gameObject.SetActive(true);
             }
-            if ((string.IsNullOrEmpty(HallHandle.Compellation) && string.IsNullOrEmpty(HallHandle.PassPortID)))
+            if (string.IsNullOrEmpty(HallHandle.Compellation) && string.IsNullOrEmpty(HallHandle.PassPortID))
             {
                 btn_queding.SetActive(true);
             }
