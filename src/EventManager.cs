@@ -18,7 +18,7 @@ namespace Legend.Game
             mEvents[e] = handles + handle;
         }
 
-        public static void Notifiy(GameEvent e, object data)
+        public static void Notify(GameEvent e, object data)
         {
             if (mEvents.TryGetValue(e, out Action<object> handles))
             {

@@ -14,17 +14,17 @@ namespace Legend.Game
 
         public static string GetSelfSign(string time)
         {
-            Dictionary<string, string> paran = new Dictionary<string, string>();
-            paran.Add("userid", HallHandle.UserID.ToString());
-            paran.Add("time", time);
-            return makeSign(paran, HallHandle.Accounts);
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("userid", HallHandle.UserID.ToString());
+            param.Add("time", time);
+            return makeSign(param, HallHandle.Accounts);
         }
 
         //MD5(k1=v1&k2=v2&key=KEY)，按参数的顺序
-        public static string makeSign(Dictionary<string, string> paran, string key)
+        public static string makeSign(Dictionary<string, string> param, string key)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (KeyValuePair<string, string> pair in paran)
+            foreach (KeyValuePair<string, string> pair in param)
             {
                 sb.Append(pair.Key).Append('=').Append(pair.Value).Append('&');
             }

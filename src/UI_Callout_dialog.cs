@@ -31,10 +31,10 @@ namespace Legend.Game
             form.AddField("userid", HallHandle.UserID.ToString());
             form.AddField("time", time);
             form.AddField("sign", mySign);
-            MonoSingleTon<WebResquestManager>.Instance.SendWebRequest(url, form, GetVipSpeakerInfoFish);
+            MonoSingleTon<WebResquestManager>.Instance.SendWebRequest(url, form, GetVipSpeakerInfoFinish);
         }
 
-        public void GetVipSpeakerInfoFish(WWW www)
+        public void GetVipSpeakerInfoFinish(WWW www)
         {
             JsonData mObject = JsonMapper.ToObject(www.text);
             if (string.Equals(mObject["code"].ToString(), "0"))

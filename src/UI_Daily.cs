@@ -175,26 +175,26 @@ namespace Legend.Game
                 }
                 if (info.lGold != 0)
                 {
-                    string aaa = "万乐豆";
+                    string goldSprite = "万乐豆";
                     if (info.lGold < 170000)
                     {
-                        aaa = 17 + aaa;
+                        goldSprite = 17 + goldSprite;
                     }
                     else if (info.lGold < 340000)
                     {
-                        aaa = 34 + aaa;
+                        goldSprite = 34 + goldSprite;
                     }
                     else if (info.lGold < 850000)
                     {
-                        aaa = 85 + aaa;
+                        goldSprite = 85 + goldSprite;
                     }
                     else
                     {
-                        aaa = 170 + aaa;
+                        goldSprite = 170 + goldSprite;
                     }
                     Transform pos = giftItems.transform.GetChild(count);
                     pos.transform.Find("lb_title").GetComponent<UILabel>().text = "乐豆";
-                    pos.transform.Find("tex_info").GetComponent<UISprite>().spriteName = aaa;
+                    pos.transform.Find("tex_info").GetComponent<UISprite>().spriteName = goldSprite;
                     pos.transform.Find("tex_info").GetComponent<UISprite>().MakePixelPerfect();
                     pos.transform.Find("lb_num").GetComponent<UILabel>().text = "X" + info.lGold;
                     pos.gameObject.SetActive(true);
@@ -272,11 +272,11 @@ namespace Legend.Game
         {
             string random_str = DateTime.Now.Ticks.ToString();
             random_str = random_str.Substring(random_str.Length - 6, 6);
-            Dictionary<string, string> paran = new Dictionary<string, string>();
-            paran.Add("method", "onoff");
-            paran.Add("service", "Pay");
-            paran.Add("time", random_str);
-            string sign = GameUtils.makeSign(paran, "PAY_SIGN_KEY_PLACEHOLDER");
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("method", "onoff");
+            param.Add("service", "Pay");
+            param.Add("time", random_str);
+            string sign = GameUtils.makeSign(param, "PAY_SIGN_KEY_PLACEHOLDER");
 
             string data = string.Format("?action={0}&service={1}&method={2}&sign={3}&time={4}", "PayOnOff", "Pay", "onoff", sign, random_str);
 
@@ -314,14 +314,14 @@ namespace Legend.Game
         {
             string random_str = DateTime.Now.Ticks.ToString();
             random_str = random_str.Substring(random_str.Length - 6, 6);
-            Dictionary<string, string> paran = new Dictionary<string, string>();
-            paran.Add("account", model.account);
-            paran.Add("method", "wechat");
-            paran.Add("money", model.money);
-            paran.Add("product_id", model.product_id);
-            paran.Add("service", "Pay");
-            paran.Add("time", random_str);
-            string sign = GameUtils.makeSign(paran, "PAY_SIGN_KEY_PLACEHOLDER");
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("account", model.account);
+            param.Add("method", "wechat");
+            param.Add("money", model.money);
+            param.Add("product_id", model.product_id);
+            param.Add("service", "Pay");
+            param.Add("time", random_str);
+            string sign = GameUtils.makeSign(param, "PAY_SIGN_KEY_PLACEHOLDER");
 
             //将sign记录日志
             Debug.Log(sign);
@@ -333,7 +333,7 @@ namespace Legend.Game
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.Method = "POST";
 
-            var eee = new WXPayWebSign()
+            var body = new WXPayWebSign()
             {
                 service = "Pay",
                 method = "wechat",
@@ -343,7 +343,7 @@ namespace Legend.Game
                 sign = sign,
                 time = random_str,
             };
-            string paramJson = JsonUtility.ToJson(eee);
+            string paramJson = JsonUtility.ToJson(body);
 
             byte[] data = Encoding.Default.GetBytes(paramJson);
             using (Stream stream = request.GetRequestStream())
@@ -369,13 +369,13 @@ namespace Legend.Game
                 return;
             MainEntrace.Instance.ShowLoad("支付中...");
             PayManager.mPreOrder = CurPayItem;
-            SingleTon<SDKMgr>.Instance.StartPay(delegate (int errr_code)
+            SingleTon<SDKMgr>.Instance.StartPay(delegate (int err_code)
             {
                 TimeManager.AddCallThread(delegate ()
                 {
                     MainEntrace.Instance.HideLoad();
-                    LogMgr.LogError("pay_result_code:" + errr_code);
-                    OnPayResult(errr_code);
+                    LogMgr.LogError("pay_result_code:" + err_code);
+                    OnPayResult(err_code);
                 }
                 );
             }

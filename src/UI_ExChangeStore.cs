@@ -4,14 +4,14 @@ namespace Legend.Game
 {
     public class UI_ExChangeStore : UILayer
     {
-        public UILabel goldLabel;
+        public UILabel ticketLabel;
         List<ExchangeItem> exchangeItems;
         public GameObject Item;
         public UIGrid grid;
 
         public override void OnEnter()
         {
-            goldLabel.text = HallHandle.lTicket.ToString();
+            ticketLabel.text = HallHandle.lTicket.ToString();
             RefreshData();
         }
 
@@ -37,7 +37,7 @@ namespace Legend.Game
             switch (name)
             {
                 case "TickLabel":
-                    goldLabel = tf.GetComponent<UILabel>();
+                    ticketLabel = tf.GetComponent<UILabel>();
                     break;
                 case "Item":
                     Item = tf.gameObject;

@@ -8,8 +8,8 @@ namespace Legend.Game
     //防沉迷
     public class UI_FangChenmi : UILayer
     {
-        public static string GETTIME_URL = GameParams.Instance.InterfaceURL + "?action=sendsmscode";
-        public static string GETPGONE_URL = GameParams.Instance.InterfaceURL + "?action=bindmobile";
+        public static string GETCODE_URL = GameParams.Instance.InterfaceURL + "?action=sendsmscode";
+        public static string GETPHONE_URL = GameParams.Instance.InterfaceURL + "?action=bindmobile";
 
         #region UI 变量
 
@@ -19,7 +19,7 @@ namespace Legend.Game
         public UIInput input_code;
         public GameObject btn_queding;
         public GameObject Sendcode;
-        public bool IsendCode;
+        public bool IsSendCode;
         #endregion
         public UILabel nexttime;
         public override void OnEnter()
@@ -45,7 +45,7 @@ namespace Legend.Game
             form.AddField("time", time);
             form.AddField("sign", mySign);
             form.AddField("mobile", input_phone.text);
-            WWW www = new WWW(GETTIME_URL, form);
+            WWW www = new WWW(GETCODE_URL, form);
             yield return www;
             if (!string.IsNullOrEmpty(www.error) || !www.isDone)
             {
@@ -56,9 +56,9 @@ namespace Legend.Game
             JsonData mObject = JsonMapper.ToObject(www.text);
             if (string.Equals(mObject["code"].ToString(), "0"))
             {
-                IsendCode = true;
+                IsSendCode = true;
                 nexttime.gameObject.SetActive(true);
-                TimeManager.NextTime(60, nexttime, () => CodeTimeEdnAct());
+                TimeManager.NextTime(60, nexttime, () => CodeTimeEndAct());
             }
             else
             {
@@ -67,11 +67,11 @@ namespace Legend.Game
             MonoSingleTon<SystemMessageMgr>.Instance.ShowMessageBox(mObject["message"].ToString(), 3);
         }
 
-        public void CodeTimeEdnAct()
+        public void CodeTimeEndAct()
         {
             nexttime.gameObject.SetActive(false);
 
-            IsendCode = false;
+            IsSendCode = false;
             Sendcode.GetComponent<UISprite>().IsGray = false;
         }
         public IEnumerator GetPhoneRequest()
@@ -85,7 +85,7 @@ namespace Legend.Game
             form.AddField("mobile", input_phone.text);
             form.AddField("code", input_code.text);
 
-            WWW www = new WWW(GETPGONE_URL, form);
+            WWW www = new WWW(GETPHONE_URL, form);
             yield return www;
             if (!string.IsNullOrEmpty(www.error) || !www.isDone)
             {
@@ -160,7 +160,7 @@ namespace Legend.Game
                     HallHandle.PassPortID = input_id.value;
 
                     HallHandle.IsAddictionEnable = 2;
-                    EventManager.Notifiy(GameEvent.Hall_UserInfoChange, null);
+                    EventManager.Notify(GameEvent.Hall_UserInfoChange, null);
                     Close();
                     MonoSingleTon<SystemMessageMgr>.Instance.DialogShow(msg.szDescribeString);
                 }
@@ -178,11 +178,11 @@ namespace Legend.Game
                 return "请输入真实姓名";
             if (realName.IndexOf(" ") != -1)
                 return "姓名不能含有空格";
-            if (IsNumeric(realName))
+            if (HasNumber(realName))
                 return "姓名中不能含有数字";
             return null;
         }
-        private bool IsNumeric(string str)
+        private bool HasNumber(string str)
         {
             char[] chars = str.ToCharArray();
             for (int i = 0; i < chars.Length; i++)
@@ -236,7 +236,7 @@ namespace Legend.Game
                     Close();
                     break;
                 case "btn_SendCode":
-                    if (IsendCode)
+                    if (IsSendCode)
                     {
                         return;
                     }

@@ -117,7 +117,7 @@ namespace Legend.Game
         public void ExchangeStoreListsTicketsAndItemsOfType1()
         {
             UI_ExChangeStore store = Open<UI_ExChangeStore>();
-            Assert.Equal("5000", store.goldLabel.text);
+            Assert.Equal("5000", store.ticketLabel.text);
             Transform grid = store.grid.transform;
             Assert.Equal(new[] { "10元话费", "30元话费", "记牌器x10", "超级加倍卡x5" }, Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).Find("lb_name").GetComponent<UILabel>().text));
             Assert.Equal("3000", grid.GetChild(1).Find("lb_price").GetComponent<UILabel>().text);
